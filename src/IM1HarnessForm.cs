@@ -70,6 +70,9 @@ namespace Evmeria.Orpheus.IM1.Harness
 
         void t_eEvent(object sender)
         {
+            // Tickers and callbacks run on other threads, and Mono's controls are not safe to
+            // change from them: the work is handed to the form's thread.
+            if (InvokeRequired) { Invoke(new RegulatorHandler(t_eEvent), sender); return; }
             try
             {
                 (sender as Ticker).Stop();
@@ -119,6 +122,7 @@ namespace Evmeria.Orpheus.IM1.Harness
 
         private void Notify(IAsyncResult res)
         {
+            if (InvokeRequired) { Invoke(new AsyncCallback(Notify), res); return; }
             AsynchDel deleg = (AsynchDel)res.AsyncState;
             // EndInvoke returns the Controller that StartController returned. Exceptions were
             // already caught there.
