@@ -178,7 +178,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                             System.Threading.Thread.Sleep(500);
                         // The .exe.config is read when the process starts, so the copied file only
                         // takes effect in a new instance.
-                        Process.Start(Application.StartupPath + "\\" + "Evmeria.Orpheus.IM1.Harness.exe");
+                        Process.Start(Path.Combine(Application.StartupPath, "Evmeria.Orpheus.IM1.Harness.exe"));
                             this.Close();
                         }
                 }
@@ -397,7 +397,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                             System.Threading.Thread.Sleep(1000);
                             // The "useRegConf" argument makes the new instance check radioButton2
                             // on load, so the selection matches the config just put in place.
-                            Process.Start(Application.StartupPath + "\\" + "Evmeria.Orpheus.IM1.Harness.exe", "useRegConf");
+                            Process.Start(Path.Combine(Application.StartupPath, "Evmeria.Orpheus.IM1.Harness.exe"), "useRegConf");
                             this.Close();
                         }
                         else MessageBox.Show(Application.StartupPath + "\\" + "Evmeria.Orpheus.Service.Regulator.exe.config" + " - NOT FOUND");
@@ -439,7 +439,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                                 System.Threading.Thread.Sleep(1000);
                                 // No argument is passed, so the new instance keeps radioButton1,
                                 // its designer default.
-                                Process.Start(Application.StartupPath + "\\" + "Evmeria.Orpheus.IM1.Harness.exe");
+                                Process.Start(Path.Combine(Application.StartupPath, "Evmeria.Orpheus.IM1.Harness.exe"));
                                 this.Close();
                             }
                             else MessageBox.Show(Application.StartupPath + "\\" + "Evmeria.Orpheus.IM1.Harness.exe.config" + " - NOT FOUND");
@@ -447,7 +447,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                         else
                         {
                             System.Threading.Thread.Sleep(1000);
-                            Process.Start(Application.StartupPath + "\\" + "Evmeria.Orpheus.IM1.Harness.exe");
+                            Process.Start(Path.Combine(Application.StartupPath, "Evmeria.Orpheus.IM1.Harness.exe"));
                             this.Close();
                         }
                     }
