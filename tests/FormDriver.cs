@@ -16,6 +16,8 @@ namespace Evmeria.Orpheus.IM1.Harness.Tests
     {
         public static IM1HarnessForm Create()
         {
+            // As under a debugger: a control touched off its own thread throws.
+            System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = true;
             IM1HarnessForm form = new IM1HarnessForm();
             // The handle lets the tickers' and callbacks' threads hand their work to this thread.
             IntPtr handle = form.Handle;
