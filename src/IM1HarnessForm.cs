@@ -53,7 +53,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 Thread.Sleep(10000);
 
                 CommonAccess cm = new CommonAccess();
-                SqlDataReader sdr = cm.GetLoaderTypes();
+                using (SqlDataReader sdr = cm.GetLoaderTypes())
                 while (sdr.Read())
                 {
                     Ticker t = new Ticker(sdr.GetInt32(sdr.GetOrdinal("LoaderTypeID")), double.Parse("30000"), sdr.GetString(sdr.GetOrdinal("Name")));
@@ -211,7 +211,7 @@ namespace Evmeria.Orpheus.IM1.Harness
             //-------------------------------------------------
             //get list of loaders
             CommonAccess cm = new CommonAccess();
-            SqlDataReader sdr = cm.GetLoaderTypes();
+            using (SqlDataReader sdr = cm.GetLoaderTypes())
             while (sdr.Read())
             {
                 // Fills the combo with the same Name values that btnRunLoader_Click matches
@@ -233,7 +233,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 timer2.Start();
 
                 CommonAccess cm = new CommonAccess();
-                SqlDataReader sdr = cm.GetLoaderTypes();
+                using (SqlDataReader sdr = cm.GetLoaderTypes())
                 while (sdr.Read())
                 {
                     int Id = sdr.GetInt32(sdr.GetOrdinal("LoaderTypeID"));
@@ -267,7 +267,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 timer2.Start();
 
                 CommonAccess cm = new CommonAccess();
-                SqlDataReader sdr = cm.GetLoaderTypes();
+                using (SqlDataReader sdr = cm.GetLoaderTypes())
                 while (sdr.Read())
                 {
                     int Id = sdr.GetInt32(sdr.GetOrdinal("LoaderTypeID"));

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -31,6 +32,8 @@ namespace Evmeria.Orpheus.IM1.Harness.Tests
                 FormDriver.AnswerMessageBoxes(form);
                 FormDriver.Call(form, "EDTHarness_Load");
                 Assert.Equal(new[] { "Prices", "Volumes" }, FormDriver.Control<ComboBox>(form, "comboBoxLoaders").Items.Cast<string>());
+                // The form has given back the only pooled connection.
+                using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["Evmeria"].ConnectionString)) connection.Open();
             }
         }
 
