@@ -149,6 +149,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 else
                 {
                     this.Close();
+                    return;
                 }
             }
 
@@ -163,6 +164,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 else
                 {
                     this.Close();
+                    return;
                 }
             }
             else
@@ -180,6 +182,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                         // takes effect in a new instance.
                         Process.Start(Path.Combine(Application.StartupPath, "Evmeria.Orpheus.IM1.Harness.exe"));
                             this.Close();
+                            return;
                         }
                 }
             }
