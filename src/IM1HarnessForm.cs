@@ -344,6 +344,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 TimeSpan timeout = TimeSpan.FromMilliseconds(10000);
 
                 regServiceStatusLabel.Text = service.Status.ToString();
+                service.Close();
 
             }
             catch (Exception xx)

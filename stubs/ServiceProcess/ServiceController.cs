@@ -52,6 +52,11 @@ namespace System.ServiceProcess
             File.WriteAllText(file, ServiceControllerStatus.Stopped.ToString());
         }
 
+        // No handle is held here, so there is nothing to free.
+        public void Close()
+        {
+        }
+
         public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
             DateTime end = DateTime.Now + timeout;
