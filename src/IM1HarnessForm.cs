@@ -189,13 +189,11 @@ namespace Evmeria.Orpheus.IM1.Harness
 
 
             //-------------------------------------------------
-            string tmp = "";
             // The first element is the executable path, followed by the arguments.
             string[] args = Environment.GetCommandLineArgs();
 
             foreach (string arg in args)
             {
-                tmp = tmp + arg;
                 // Matches "useRegConf" in any letter case.
                 if (arg.ToLower().Contains("useregconf"))
                 {
@@ -341,7 +339,6 @@ namespace Evmeria.Orpheus.IM1.Harness
             try
             {
                 ServiceController service = new ServiceController("EvmeriaRegulator");
-                TimeSpan timeout = TimeSpan.FromMilliseconds(10000);
 
                 regServiceStatusLabel.Text = service.Status.ToString();
                 service.Close();
