@@ -56,7 +56,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                 using (SqlDataReader sdr = cm.GetLoaderTypes())
                 while (sdr.Read())
                 {
-                    Ticker t = new Ticker(sdr.GetInt32(sdr.GetOrdinal("LoaderTypeID")), double.Parse("30000"), sdr.GetString(sdr.GetOrdinal("Name")));
+                    Ticker t = new Ticker(sdr.GetInt32(sdr.GetOrdinal("LoaderTypeID")), 30000, sdr.GetString(sdr.GetOrdinal("Name")));
                     t.eTick += new RegulatorHandler(t_eEvent);
                     t.Start();
                     tickList.Add(t);
@@ -243,7 +243,7 @@ namespace Evmeria.Orpheus.IM1.Harness
 
                     // The 30000 matches the "Waiting 30 seconds" message and the 30 one-second
                     // ticks of timer2.
-                    Ticker t = new Ticker(Id, double.Parse("30000"), text);
+                    Ticker t = new Ticker(Id, 30000, text);
                     t.eTick += new RegulatorHandler(t_eEvent);
                     t.Start();
                     tickList.Add(t);
@@ -280,7 +280,7 @@ namespace Evmeria.Orpheus.IM1.Harness
                     {
                         textBoxLogging.Text = textBoxLogging.Text + DateTime.Now + ": Running: " + text + Environment.NewLine;
 
-                        Ticker t = new Ticker(Id, double.Parse("30000"), text);
+                        Ticker t = new Ticker(Id, 30000, text);
                         t.eTick += new RegulatorHandler(t_eEvent);
                         t.Start();
                         tickList.Add(t);
